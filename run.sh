@@ -6,10 +6,12 @@ set -euo pipefail
 cd "$(dirname "$0")"
 root=$(pwd)
 started=()
+database_started=
 
 stop() {
     for pid in "${started[@]}"; do kill "$pid" 2>/dev/null || true; done
     [ -f /tmp/carryover-nginx.pid ] && kill "$(cat /tmp/carryover-nginx.pid)" 2>/dev/null || true
+    [ -z "$database_started" ] || mariadb-admin shutdown 2>/dev/null || true
 }
 trap stop EXIT
 
@@ -24,7 +26,7 @@ database() {
     if ! mariadb-admin ping --silent >/dev/null 2>&1; then
         mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
         mysqld_safe --user=mysql >/dev/null 2>&1 &
-        started+=($!)
+        database_started=1
         for _ in $(seq 60); do mariadb-admin ping --silent >/dev/null 2>&1 && break; sleep 1; done
     fi
     mariadb -e "CREATE DATABASE IF NOT EXISTS carryover CHARACTER SET utf8mb4;
