@@ -5,11 +5,11 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 root=$(pwd)
-started=()
+fastcgi=
 database_started=
 
 stop() {
-    for pid in "${started[@]}"; do kill "$pid" 2>/dev/null || true; done
+    [ -z "$fastcgi" ] || kill "$fastcgi" 2>/dev/null || true
     [ -f /tmp/carryover-nginx.pid ] && kill "$(cat /tmp/carryover-nginx.pid)" 2>/dev/null || true
     [ -z "$database_started" ] || mariadb-admin shutdown 2>/dev/null || true
 }
@@ -37,9 +37,9 @@ database() {
 
 serve() {
     fastcgi-mono-server4 /applications=/:"$root"/ /socket=tcp:127.0.0.1:9000 >/tmp/carryover-fastcgi.log 2>&1 &
-    started+=($!)
+    fastcgi=$!
     nginx -p "$root/" -c nginx.conf
-    for _ in $(seq 60); do curl -s -o /dev/null http://127.0.0.1:8080/stubs/SignIn.aspx && break; sleep 1; done
+    for _ in $(seq 60); do curl -sf -o /dev/null http://127.0.0.1:8080/stubs/SignIn.aspx && break; sleep 1; done
 }
 
 install

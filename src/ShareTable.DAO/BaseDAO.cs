@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Objects.DataClasses;
 using System.Linq;
 using Dapper;
-using System.Data.Objects.DataClasses;
 using MyLibrary;
 using MySqlConnector;
 using shareFunction01;
