@@ -28,8 +28,8 @@ public class PageClient
             if (type != "submit" && type != "checkbox")
                 form[Attr(attrs, "name")] = WebUtility.HtmlDecode(Attr(attrs, "value"));
         }
-        foreach (Match select in Regex.Matches(Html, "<select name=\"([^\"]+)\".*?</select>", RegexOptions.Singleline))
-            form[select.Groups[1].Value] = Regex.Match(select.Value, "selected=\"selected\" value=\"([^\"]*)\"").Groups[1].Value;
+        foreach (Match select in Regex.Matches(Html, "<select name=\"([^\"]+)\""))
+            form[select.Groups[1].Value] = Selected(select.Groups[1].Value);
         foreach (var (name, value) in fields)
             form[name] = value;
         form[button] = button;

@@ -42,12 +42,13 @@ namespace shareFunction01
 
         private static void Execute(string connStr, DataTable dt, string sql)
         {
+            List<string> columns = Columns(dt);
             foreach (DataRow row in dt.Rows)
             {
                 using (MySqlConnection conn = new MySqlConnection(connStr))
                 using (MySqlCommand cmd = new MySqlCommand(sql, conn))
                 {
-                    foreach (string column in Columns(dt))
+                    foreach (string column in columns)
                         cmd.Parameters.AddWithValue("@" + column, row[column]);
                     conn.Open();
                     cmd.ExecuteNonQuery();
