@@ -104,7 +104,8 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             // The grid is rebound on every request from the saved search values, so the list
             // reflects changes made by the button handlers.
             DataFunc.SetSearchValue(SearchValue, pnlSearch, this.DefYear.ToString());
-            GridView1.DataSource = (new CarryOverDAO()).get_List(SearchValue).ToList();
+            using (CarryOverDAO dao = new CarryOverDAO())
+                GridView1.DataSource = dao.get_List(SearchValue).ToList();
             GridView1.DataBind();
         }
 
@@ -113,7 +114,8 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             try
             {
                 DataFunc.SetSearchValue(SearchValue, pnlSearch, this.DefYear.ToString());
-                GridView1.DataSource = new CarryOverDAO().get_List(SearchValue).ToList();
+                using (CarryOverDAO dao = new CarryOverDAO())
+                    GridView1.DataSource = dao.get_List(SearchValue).ToList();
                 GridView1.DataBind();
 
                 String scriptStr = @"$.unblockUI();";
@@ -186,9 +188,13 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                             String tsbDecideSeq = ((Label)row.FindControl("lbltsbDecideSeq")).Text;
                             // A payment detail in the new year blocks deletion. The check runs per
                             // row, so the first blocked row stops the whole batch.
-                            tsbPayDtl tsbPayDtl = new tsbPayDtlDAO().getData(DBConver.ToShort(tsbYear), DBConver.ToInt(tsbApplyNo), DBConver.ToInt(tsbDecideNo), DBConver.ToInt(tsbDecideSeq));
+                            tsbPayDtlDAO tsbPayDtlDAO = new tsbPayDtlDAO();
+                            tsbPayDtl tsbPayDtl = tsbPayDtlDAO.getData(DBConver.ToShort(tsbYear), DBConver.ToInt(tsbApplyNo), DBConver.ToInt(tsbDecideNo), DBConver.ToInt(tsbDecideSeq));
+                            tsbPayDtlDAO.Dispose();
                             if (tsbPayDtl != null)
                             {
+                                scriptStr = @"$.unblockUI();";
+                                ScriptManager.RegisterClientScriptBlock(this, GetType(), "unblockUI", scriptStr, true);
                                 JavaScriptExt.Alert("已有核銷資料存在，無法刪除！(請先至隔年刪除已存在的核銷資料。)");
                                 return;
                             }
@@ -274,7 +280,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 // DBConver.ToNewYearDay, not to today, so the carried case is dated at the start
                 // of the year.
                 newtsbApply.tsbPassDTime = DBConver.ToNewYearDay(newYear); //tsbPassDTime
-                newtsbApply.tsbPassUser = newtsbApply.tsbPassUser; //tsbPassUser
+                newtsbApply.tsbPassUser = tsbApply.tsbPassUser; //tsbPassUser
                 // The "2" marks this application as carried over. Delete and later carry-overs
                 // look up tsbTransfer rows by the same "2" kind.
                 newtsbApply.IsTransfer = "2";
@@ -322,7 +328,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 newtsbDecide.tsbModifyUser = this.UserName; //tsbModifyUser
                 newtsbDecide.tsbPassFlag = "1"; //tsbPassFlag
                 newtsbDecide.tsbPassDTime = DBConver.ToNewYearDay(newYear); //tsbPassDTime
-                newtsbDecide.tsbPassUser = newtsbDecide.tsbPassUser; //tsbPassUser
+                newtsbDecide.tsbPassUser = tsbDecide.tsbPassUser; //tsbPassUser
                 newtsbDecide.tsbDecideFlag = tsbDecide.tsbDecideFlag;//判斷為AP或SQL所做
 
                 // Money here is only a starting value. CheckMainMoney at the end replaces the
@@ -337,6 +343,8 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 // recomputed by CheckMainMoney after the new detail is added.
                 newtsbApply = daoApply.getData((int)tsbTransferOld.tsbNewYear, tsbTransferOld.tsbNewApplyNo);
                 newtsbDecide = daoDecide.getData((int)tsbTransferOld.tsbNewYear, tsbTransferOld.tsbNewApplyNo, tsbTransferOld.tsbNewDecideNo);
+                daoApply.Dispose();
+                daoDecide.Dispose();
             }
             #endregion
 
@@ -462,7 +470,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             bgtBudget.bgtDate = newtsbApply.tsbMarkDate; //bgtMarkDate
             bgtBudget.PassFlag = "1"; //PassFlag
             bgtBudget.PassDTime = DBConver.ToNewYearDay(newYear); //PassDTime
-            bgtBudget.PassUser = bgtBudget.PassUser; //PassUser
+            bgtBudget.PassUser = newtsbApply.tsbPassUser; //PassUser
             bgtBudget.CreateDTime = DateTime.Now.Date; //CreateDTime
             bgtBudget.CreateUser = this.UserName; //CreateUser
             // The acm year and number point the budget row back at the new application.
@@ -858,7 +866,8 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             #region 更新gtsbApply.tsbMoney與tsbDecide.tsbMoney
             // The sum comes from the database, so every detail insert or delete has to be saved
             // before this call.
-            tsbApply.tsbMoney = new tsbDecideDtlDAO().getMoney((int)tsbDecide.tsbYear, tsbDecide.tsbApplyNo, tsbDecide.tsbDecideNo);
+            using (tsbDecideDtlDAO tsbDecideDtlDAO = new tsbDecideDtlDAO())
+                tsbApply.tsbMoney = tsbDecideDtlDAO.getMoney((int)tsbDecide.tsbYear, tsbDecide.tsbApplyNo, tsbDecide.tsbDecideNo);
             tsbDecide.tsbMoney = tsbApply.tsbMoney;
             #endregion
 
