@@ -27,7 +27,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
     {
         public string Mod
         {
-            get { return this.ViewState["Mod"] != null ? this.ViewState["Mod"] as string : default(string); }
+            get { return this.ViewState["Mod"] as string; }
             set { this.ViewState["Mod"] = value; }
         }
         private int Year
@@ -78,7 +78,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
 
                 // Returning from a sub-window (selectedIndex or WIN in the query) restores the
                 // saved search fields. A fresh entry clears them instead.
-                if ((Request.Url.Query.IndexOf("selectedIndex") > -1) | (Request.Url.Query.IndexOf("WIN") > -1))
+                if ((Request.Url.Query.IndexOf("selectedIndex") > -1) || (Request.Url.Query.IndexOf("WIN") > -1))
                 {
                     ddltsbWorkUnitNo.DataBind();
                     DataFunc.SetSearchCtrls(pnlSearch.Controls, SearchValue, 3);
