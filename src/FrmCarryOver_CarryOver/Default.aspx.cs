@@ -231,7 +231,6 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
 
             // 取額大的金額
             decimal? newMoney;
-            newMoney = 0;
             if (tsbPreMoney > tsbEstimateMoney) newMoney = tsbPreMoney;
             else newMoney = tsbEstimateMoney;
 
@@ -288,7 +287,6 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 newtsbApply.tsbKindNum = tsbApply.tsbKindNum;
                 newtsbApply.tsbSubEntKind = "1";
                 // Convert tsbApply to DataTable
-                string SystemString1 = ConfigExt.GetConnectionString("SqlDbConnStr");
                 List<DBModel.tsbApply> tsbApplyList = new List<DBModel.tsbApply>();
                 tsbApplyList.Add(newtsbApply);
 
@@ -303,7 +301,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 ds1.Tables.Add(dt1);
                 ds1.Tables[0].TableName = "tsbApply";
 
-                shareFunction01.DBfun.InsertDataFromDataTable(SystemString1, ds1);
+                shareFunction01.DBfun.InsertDataFromDataTable(SystemString, ds1);
 
 
                 daoApply.Dispose();
@@ -387,7 +385,6 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 newtsbApplyDtl.tsbCaseKind = "4";
 
             // Convert tsbApplyDtl to DataTable
-            string SystemString2 = ConfigExt.GetConnectionString("SqlDbConnStr");
             List<DBModel.tsbApplyDtl> tsbApplyDtlList = new List<DBModel.tsbApplyDtl>();
             tsbApplyDtlList.Add(newtsbApplyDtl);
 
@@ -401,7 +398,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
 
             // The apply detail row must exist before the decision detail that shares its year,
             // application number and sequence is added.
-            shareFunction01.DBfun.InsertDataFromDataTable(SystemString2, ds2);
+            shareFunction01.DBfun.InsertDataFromDataTable(SystemString, ds2);
                        
 
             tsbApplyDtlDAO.Dispose();
@@ -702,7 +699,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             tsbApplyDtl tsbApplyDtlDel = tsbApplyDtlDAO.getData(tsbYear, tsbApplyNo, tsbApplySeq);
 
             // Convert tsbApplyDtl to DataTable
-            string SystemString2 = ConfigExt.GetConnectionString("SqlDbConnStr");
+            string SystemString = ConfigExt.GetConnectionString("SqlDbConnStr");
             List<DBModel.tsbApplyDtl> tsbApplyDtlList = new List<DBModel.tsbApplyDtl>();
             tsbApplyDtlList.Add(tsbApplyDtlDel);
 
@@ -720,7 +717,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             keyColumn.Add("tsbApplySeq");
 
             // The apply detail is removed by its three key columns only.
-            shareFunction01.DBfun.DelDataFromDataTable(SystemString2, ds2, keyColumn);
+            shareFunction01.DBfun.DelDataFromDataTable(SystemString, ds2, keyColumn);
 
 
             tsbApplyDtlDAO.Save();
@@ -816,7 +813,6 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 tsbApply tsbApply = tsbApplyDAO.getData(tsbYear, tsbApplyNo);
 
                 // Convert tsbApply to DataTable
-                string SystemString = ConfigExt.GetConnectionString("SqlDbConnStr");
                 List<DBModel.tsbApply> tsbApplyList = new List<DBModel.tsbApply>();
                 tsbApplyList.Add(tsbApply);
 
