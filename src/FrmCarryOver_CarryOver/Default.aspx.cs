@@ -339,8 +339,8 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             {
                 // Later lines of the same old application reuse the new header. Its money is
                 // recomputed by CheckMainMoney after the new detail is added.
-                newtsbApply = daoApply.getData((int)tsbTransferOld.tsbNewYear, tsbTransferOld.tsbNewApplyNo);
-                newtsbDecide = daoDecide.getData((int)tsbTransferOld.tsbNewYear, tsbTransferOld.tsbNewApplyNo, tsbTransferOld.tsbNewDecideNo);
+                newtsbApply = daoApply.getData(tsbTransferOld.tsbNewYear, tsbTransferOld.tsbNewApplyNo);
+                newtsbDecide = daoDecide.getData(tsbTransferOld.tsbNewYear, tsbTransferOld.tsbNewApplyNo, tsbTransferOld.tsbNewDecideNo);
                 daoApply.Dispose();
                 daoDecide.Dispose();
             }
@@ -359,7 +359,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             newtsbApplyDtl.tsbApplyNo = newtsbApply.tsbApplyNo; //tsbApplyNo
             // The new apply sequence is taken from the old decide sequence, not the old apply
             // sequence, so each carried detail is keyed by its decision line.
-            newtsbApplyDtl.tsbApplySeq = (int)oldtsbDecideDtl.tsbDecideSeq; //tsbApplySeq
+            newtsbApplyDtl.tsbApplySeq = oldtsbDecideDtl.tsbDecideSeq; //tsbApplySeq
             newtsbApplyDtl.tsbBgtYear = oldtsbApplyDtl.tsbBgtYear; //tsbBgtYear
             newtsbApplyDtl.tsbBgtMonth = oldtsbApplyDtl.tsbBgtMonth; //tsbBgtMonth
             newtsbApplyDtl.tsbOutlayYear = oldtsbApplyDtl.tsbOutlayYear; //tsbOutlayYear
@@ -559,12 +559,12 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                     tsbPrePay oldPrePay = tsbPrePayDAO.getData((Int16)tsbYear,
                                                  tsbApplyNo,
                                                  tsbDecideNo,
-                                                 (int)cur.tsbPrePayYear,
+                                                 cur.tsbPrePayYear,
                                                  cur.tsbPrePayNo);
                     tsbPrePay tsbPrePay = tsbPrePayDAO.getData(tsbPrePayDtl.tsbYear,
                                                 tsbPrePayDtl.tsbApplyNo,
                                                 tsbPrePayDtl.tsbDecideNo,
-                                                (int)tsbPrePayDtl.tsbPrePayYear,
+                                                tsbPrePayDtl.tsbPrePayYear,
                                                 tsbPrePayDtl.tsbPrePayNo);
                     // The first line creates the prepay header. Later lines of the same
                     // application and decision add their amount to it. For example, 20000 followed
@@ -747,7 +747,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
 
             using (CarryOverDAO tsbCarryOverDAO = new CarryOverDAO())
             {
-                tsbCarryOverDAO.deleteActData((int)tsbTransferDel.tsbOldYear, tsbTransferDel.tsbOldApplyNo, tsbTransferDel.tsbOldApplySeq, tsbTransferDel.tsbOldDecideNo, (int)tsbTransferDel.tsbOldDecideSeq);
+                tsbCarryOverDAO.deleteActData(tsbTransferDel.tsbOldYear, tsbTransferDel.tsbOldApplyNo, tsbTransferDel.tsbOldApplySeq, tsbTransferDel.tsbOldDecideNo, tsbTransferDel.tsbOldDecideSeq);
             }
 
             tsbEstimateDAO tsbEstimateDAO = new tsbEstimateDAO();
@@ -784,13 +784,13 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
                 var cur3 = tsbPrePayDtlDAO.getList((Int16)tsbYear,
                                                  tsbApplyNo,
                                                  tsbDecideNo,
-                                                 (int)item.tsbPrePayYear,
+                                                 item.tsbPrePayYear,
                                                  item.tsbPrePayNo);
                 int i = cur3.Count;
                 tsbPrePay tsbPrePay = tsbPrePayDAO.getData((Int16)tsbYear,
                                                  tsbApplyNo,
                                                  tsbDecideNo,
-                                                 (int)item.tsbPrePayYear,
+                                                 item.tsbPrePayYear,
                                                  item.tsbPrePayNo);
                 // The header is removed or reduced before its detail is deleted, so the count
                 // above still includes this line.
@@ -863,7 +863,7 @@ namespace CarryOver.Web.FrmCarryOver_CarryOver
             // The sum comes from the database, so every detail insert or delete has to be saved
             // before this call.
             using (tsbDecideDtlDAO tsbDecideDtlDAO = new tsbDecideDtlDAO())
-                tsbApply.tsbMoney = tsbDecideDtlDAO.getMoney((int)tsbDecide.tsbYear, tsbDecide.tsbApplyNo, tsbDecide.tsbDecideNo);
+                tsbApply.tsbMoney = tsbDecideDtlDAO.getMoney(tsbDecide.tsbYear, tsbDecide.tsbApplyNo, tsbDecide.tsbDecideNo);
             tsbDecide.tsbMoney = tsbApply.tsbMoney;
             #endregion
 
